@@ -2,7 +2,7 @@ using System;
 using rsscreator.Xml;
 using System.ComponentModel;
 
-namespace rsseditor.windows {
+namespace rsseditor {
 	public enum WindowKind {
 		Rss,
 		Opml

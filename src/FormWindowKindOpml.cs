@@ -279,6 +279,7 @@ namespace rsseditor.windows
 			this._tvOutline.TabIndex = 6;
 			this._tvOutline.ViewStyle = rsscreator.form.TreeViewOpmlDocument.ViewStyles.List;
 			this._tvOutline.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(_tvOutline_AfterSelect);
+			this._tvOutline.DoubleClick += new System.EventHandler(_lvFeed_DoubleClick);
 			// 
 			// _cmTreeView
 			// 

@@ -13,7 +13,6 @@ using System.Threading;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Net;
-using rsscreator.Commands;
 using rsscreator.Xml;
 using rsseditor.Actions;
 using AxSHDocVw;
@@ -590,6 +589,15 @@ namespace rsseditor.windows
 		}
 
 		/// <summary>
+		/// The main entry point for the application.
+		/// </summary>
+		[STAThread]
+		static void Main()
+		{
+			Application.Run(new MdiParent());
+		}
+
+		/// <summary>
 		/// Clean up any resources being used.
 		/// </summary>
 		protected override void Dispose( bool disposing )
@@ -669,6 +677,7 @@ namespace rsseditor.windows
 			// 
 			// _tbLoad
 			// 
+			this._actionList.SetAction(this._tbLoad, this._actOpenLocal);
 			this._tbLoad.DropDownMenu = this._cmOpenFile;
 			this._tbLoad.ImageIndex = 2;
 			this._tbLoad.Style = System.Windows.Forms.ToolBarButtonStyle.DropDownButton;
