@@ -39,6 +39,8 @@ namespace rsseditor.windows
 			// Required für die Windows Form-Designerunterstützung
 			//
 			InitializeComponent();
+			// Built before the MDI parent maximizes the window and merges its menu.
+			PopulateViewMenu();
 		}
 
 		private void LoadChannel(string location)
@@ -108,10 +110,8 @@ namespace rsseditor.windows
 			Dirty = false;
 		}
 
-		protected override void OnLoad(EventArgs e)
+		private void PopulateViewMenu()
 		{
-			base.OnLoad (e);
-
 			// Walking backwards and inserting at index 0 leaves the items in tab order, ahead of
 			// the View menu's existing items. Each tab's Tag holds its menu item, which the
 			// tab-change handler checks.

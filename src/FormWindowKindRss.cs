@@ -140,6 +140,8 @@ namespace rsseditor.windows
 			//
 			InitializeComponent();
             this.Text = ProductName;
+            // Built before the MDI parent maximizes the window and merges its menu.
+            PopulateViewMenu();
         }
         #endregion
 
@@ -267,10 +269,8 @@ namespace rsseditor.windows
 
         #region UI event overrides
         // Let's populate all our tabpages in the Options/Views menu
-        protected override void OnLoad(EventArgs e)
+        private void PopulateViewMenu()
 		{
-			base.OnLoad (e);
-
             // Let's populate all our tabpages in the Options/Views menu
             for(int i = _tabControl.TabPages.Count-1; i>=0;i--)
 			{

@@ -830,7 +830,7 @@ namespace rsseditor.windows
 			this._mnuView.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					 this.menuItem1,
 																					 this._mnuViewRefresh});
-			this._mnuView.MergeType = System.Windows.Forms.MenuMerge.Replace;
+			this._mnuView.MergeType = System.Windows.Forms.MenuMerge.MergeItems;
 			this._mnuView.Text = "视图";
 			// 
 			// menuItem1

@@ -122,6 +122,15 @@ namespace rsseditor.Actions
 				Execute(this, EventArgs.Empty);
 		}
 
+		internal void UpdateMenuItem(MenuItem menuItem)
+		{
+			menuItem.Text = _text;
+			menuItem.Enabled = _enabled;
+			menuItem.Visible = _visible;
+			menuItem.Checked = _checked;
+			menuItem.Shortcut = _shortcut;
+		}
+
 		private void UpdateTargets()
 		{
 			foreach(Component target in _targets)
@@ -129,11 +138,8 @@ namespace rsseditor.Actions
 				MenuItem menuItem = target as MenuItem;
 				if(menuItem != null)
 				{
-					menuItem.Text = _text;
-					menuItem.Enabled = _enabled;
-					menuItem.Visible = _visible;
-					menuItem.Checked = _checked;
-					menuItem.Shortcut = _shortcut;
+					UpdateMenuItem(menuItem);
+					_actionList.HookMenu(menuItem.Parent as MenuItem);
 				}
 
 				ToolBarButton button = target as ToolBarButton;

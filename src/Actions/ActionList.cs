@@ -13,7 +13,9 @@ namespace rsseditor.Actions
 		#region Member Variables
 		private ArrayList _actions = new ArrayList();
 		private Hashtable _buttonActions = new Hashtable();
+		private Hashtable _menuItemActions = new Hashtable();
 		private ArrayList _toolBars = new ArrayList();
+		private ArrayList _menus = new ArrayList();
 		private int _count;
 		private ImageList _imageList;
 		private bool _showTextOnToolBar;
@@ -66,7 +68,10 @@ namespace rsseditor.Actions
 
 			MenuItem menuItem = component as MenuItem;
 			if(menuItem != null)
+			{
+				_menuItemActions[menuItem] = action;
 				menuItem.Click += new EventHandler(action.PerformExecute);
+			}
 
 			ToolBarButton button = component as ToolBarButton;
 			if(button != null)
@@ -86,6 +91,33 @@ namespace rsseditor.Actions
 				return;
 			_toolBars.Add(toolBar);
 			toolBar.ButtonClick += new ToolBarButtonClickEventHandler(OnButtonClick);
+		}
+
+		/// <summary>
+		/// Mono shows the main menu of an MDI parent with a maximized child merged from copies of
+		/// its items, made once; the copies are brought up to date when their menu opens.
+		/// </summary>
+		internal void HookMenu(MenuItem menu)
+		{
+			if(menu == null || _menus.Contains(menu))
+				return;
+			_menus.Add(menu);
+			menu.Popup += new EventHandler(OnMenuPopup);
+		}
+
+		private void OnMenuPopup(object sender, EventArgs e)
+		{
+			MenuItem menu = (MenuItem)sender;
+			foreach(MenuItem item in menu.MenuItems)
+			{
+				foreach(DictionaryEntry entry in _menuItemActions)
+				{
+					MenuItem bound = (MenuItem)entry.Key;
+					MenuItem boundMenu = bound.Parent as MenuItem;
+					if(bound != item && bound.Text == item.Text && boundMenu != null && boundMenu.Text == menu.Text)
+						((Action)entry.Value).UpdateMenuItem(item);
+				}
+			}
 		}
 
 		private void OnButtonClick(object sender, ToolBarButtonClickEventArgs e)

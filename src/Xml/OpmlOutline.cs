@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.ComponentModel;
 
 namespace rsscreator.Xml
@@ -74,10 +73,8 @@ namespace rsscreator.Xml
 	/// Outlines, typed for the PropertyGrid's collection editor; passes on the PropertyChanged
 	/// of the outlines it holds.
 	/// </summary>
-	public class OpmlOutlineCollection : CollectionBase
+	public class OpmlOutlineCollection : NotifyingCollection
 	{
-		public event PropertyChangedEventHandler PropertyChanged;
-
 		public OpmlOutline this[int index]
 		{
 			get { return (OpmlOutline)List[index]; }
@@ -92,31 +89,28 @@ namespace rsscreator.Xml
 		#region CollectionBase overrides
 		protected override void OnInsertComplete(int index, object value)
 		{
-			((OpmlOutline)value).PropertyChanged += new PropertyChangedEventHandler(OnOutlineChanged);
+			((OpmlOutline)value).PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
+			base.OnInsertComplete(index, value);
 		}
 
 		protected override void OnRemoveComplete(int index, object value)
 		{
-			((OpmlOutline)value).PropertyChanged -= new PropertyChangedEventHandler(OnOutlineChanged);
+			((OpmlOutline)value).PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
+			base.OnRemoveComplete(index, value);
 		}
 
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
-			OnRemoveComplete(index, oldValue);
-			OnInsertComplete(index, newValue);
+			((OpmlOutline)oldValue).PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
+			((OpmlOutline)newValue).PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
+			base.OnSetComplete(index, oldValue, newValue);
 		}
 
 		protected override void OnClear()
 		{
 			foreach(OpmlOutline outline in InnerList)
-				outline.PropertyChanged -= new PropertyChangedEventHandler(OnOutlineChanged);
+				outline.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 		}
 		#endregion
-
-		private void OnOutlineChanged(object sender, PropertyChangedEventArgs e)
-		{
-			if(PropertyChanged != null)
-				PropertyChanged(sender, e);
-		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.ComponentModel;
 using System.Net;
 using System.Text;
@@ -18,7 +17,7 @@ namespace rsscreator.Xml
 		private string _title;
 		private string _link;
 		private string _description;
-		private RssItemCollection _items = new RssItemCollection();
+		private RssItemCollection _items;
 		#endregion
 
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -26,12 +25,13 @@ namespace rsscreator.Xml
 		#region Construction
 		public RssChannel()
 		{
+			Items = new RssItemCollection();
 		}
 
 		/// <summary>
 		/// Reads the channel from a file: or http(s) URI, through the proxy when one is given.
 		/// </summary>
-		public RssChannel(Uri uri, WebProxy webProxy)
+		public RssChannel(Uri uri, WebProxy webProxy) : this()
 		{
 			WebRequest request = WebRequest.Create(uri);
 			if(webProxy != null)
@@ -101,7 +101,10 @@ namespace rsscreator.Xml
 			get { return _items; }
 			set
 			{
+				if(_items != null)
+					_items.PropertyChanged -= new PropertyChangedEventHandler(OnItemsChanged);
 				_items = value;
+				_items.PropertyChanged += new PropertyChangedEventHandler(OnItemsChanged);
 				OnPropertyChanged("Items");
 			}
 		}
@@ -161,6 +164,11 @@ namespace rsscreator.Xml
 				PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 		}
 
+		private void OnItemsChanged(object sender, PropertyChangedEventArgs e)
+		{
+			OnPropertyChanged("Items");
+		}
+
 		private static string ReadElement(XmlNode parent, string name)
 		{
 			XmlNode node = parent.SelectSingleNode(name);
@@ -178,7 +186,7 @@ namespace rsscreator.Xml
 	/// <summary>
 	/// The items of a channel, typed for the PropertyGrid's collection editor.
 	/// </summary>
-	public class RssItemCollection : CollectionBase
+	public class RssItemCollection : NotifyingCollection
 	{
 		public RssItem this[int index]
 		{

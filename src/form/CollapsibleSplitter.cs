@@ -29,6 +29,11 @@ namespace rsscreator.form
 		private Point _mouseDownPosition;
 		#endregion
 
+		public CollapsibleSplitter()
+		{
+			ResizeRedraw = true;
+		}
+
 		#region Properties
 		public int AnimationDelay
 		{
