@@ -59,9 +59,13 @@ namespace rsseditor.Tests
 			Assert.True(Menu("_mnuFileClose").Enabled);
 			Assert.False(saveButton.Enabled);
 
+			// Mono shows the menu of a maximized window merged from copies made before the edit.
+			MenuItem copy = Menu("_mnuFile").CloneMenu();
 			Active.Dirty = true;
 			Assert.True(Menu("_mnuFileSave").Enabled);
 			Assert.True(saveButton.Enabled);
+			Call(copy, "OnPopup", EventArgs.Empty);
+			Assert.True(copy.MenuItems[4].Enabled);
 		}
 
 		[Fact]

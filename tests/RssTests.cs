@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -123,12 +124,14 @@ namespace rsseditor.Tests
 			RssItem item = new RssItem();
 			item.Title = "First";
 			channel.Items.Add(item);
-			channel.Items = channel.Items;
 			Assert.True(Menu("_mnuFileSave").Enabled);
 
-			TabControl tabs = (TabControl)Get(window, "_tabControl");
-			((MenuItem)tabs.TabPages[1].Tag).PerformClick();
-			Assert.Equal(1, tabs.SelectedIndex);
+			// The 视图 menu the user sees is the parent's merged with the maximized window's.
+			Menu shown = (Menu)typeof(Form).GetProperty("ActiveMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_parent, null);
+			MenuItem view = shown.MenuItems[2];
+			Assert.Equal(new string[] { "设计", "预览", "-", "刷新" }, new string[] { view.MenuItems[0].Text, view.MenuItems[1].Text, view.MenuItems[2].Text, view.MenuItems[3].Text });
+			view.MenuItems[1].PerformClick();
+			Assert.Equal(1, ((TabControl)Get(window, "_tabControl")).SelectedIndex);
 			Assert.Equal("First", Rows.Items[0].Text);
 			Assert.Equal("Fresh", window.Text);
 		}
