@@ -361,6 +361,20 @@ namespace rsseditor.windows
 			}
 		}
 		
+		/// <summary>
+		/// Mono shows the menu of a maximized document window merged from copies of the items,
+		/// made once: the copy of 最近打开 takes the current list when 文件 opens.
+		/// </summary>
+		private void _mnuFile_Popup(object sender, EventArgs e)
+		{
+			MenuItem recents = ((MenuItem)sender).MenuItems[_mnuFileRecents.Index];
+			if(recents == _mnuFileRecents)
+				return;
+			recents.MenuItems.Clear();
+			foreach(MenuItem menuItem in _mnuFileRecents.MenuItems)
+				recents.MenuItems.Add(menuItem.CloneMenu());
+		}
+
 		private void RefreshView()
 		{
 			_actRefresh.Enabled = false;
@@ -795,6 +809,7 @@ namespace rsseditor.windows
 																					 this._mnuFileExit,
 																					 this.menuItem11});
 			this._mnuFile.Text = "文件";
+			this._mnuFile.Popup += new System.EventHandler(this._mnuFile_Popup);
 			// 
 			// menuItem5
 			// 

@@ -113,6 +113,7 @@ namespace rsseditor.Tests
 		[Fact]
 		public void RecentFilesKeepNineNewestFirstWithoutDuplicatesAndReopen()
 		{
+			MenuItem copy = Menu("_mnuFile").CloneMenu();
 			for(int i = 0; i < 10; i++)
 				Call(_parent, "UpdateRecentFileList", "file" + i + ".xml");
 			string feed = WriteFile("feed.xml", Feed);
@@ -125,7 +126,10 @@ namespace rsseditor.Tests
 			Assert.Equal("1 file5.xml", entries[1].Text);
 			Assert.Equal("2 file9.xml", entries[2].Text);
 
-			entries[0].PerformClick();
+			// The copy of 文件 that Mono merges for a maximized window takes the list when it opens.
+			Call(copy, "OnPopup", EventArgs.Empty);
+			Assert.Equal(9, copy.MenuItems[6].MenuItems.Count);
+			copy.MenuItems[6].MenuItems[0].PerformClick();
 			Assert.Equal("Pumpkin news", ((Form)Active).Text);
 		}
 
