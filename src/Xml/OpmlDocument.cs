@@ -1,9 +1,6 @@
 using System;
 using System.ComponentModel;
-using System.Net;
-using System.Text;
 using System.Xml;
-using System.Xml.Xsl;
 
 namespace rsscreator.Xml
 {
@@ -12,7 +9,7 @@ namespace rsscreator.Xml
 	/// PropertyChanged is raised when the head's title, the outlines or a property of an
 	/// outline changes.
 	/// </summary>
-	public class OpmlDocument : IPersistentManager
+	public class OpmlDocument : PersistentDocument
 	{
 		#region Member Variables
 		private OpmlHead _head = new OpmlHead();
@@ -33,12 +30,7 @@ namespace rsscreator.Xml
 		/// </summary>
 		public OpmlDocument(Uri uri) : this()
 		{
-			XmlDocument document = new XmlDocument();
-			using(WebResponse response = WebRequest.Create(uri).GetResponse())
-			{
-				document.Load(response.GetResponseStream());
-			}
-
+			XmlDocument document = Load(uri, null);
 			XmlNode body = document.SelectSingleNode("/opml/body");
 			if(body == null)
 				throw new XmlException(uri.AbsoluteUri + " 不是 OPML 文档。");
@@ -70,37 +62,16 @@ namespace rsscreator.Xml
 		}
 		#endregion
 
-		#region IPersistentManager Members
-		public void Save(string path)
+		protected override void Write(XmlWriter writer)
 		{
-			XmlTextWriter writer = new XmlTextWriter(path, Encoding.UTF8);
-			try
-			{
-				writer.Formatting = Formatting.Indented;
-				writer.WriteStartDocument();
-				writer.WriteStartElement("opml");
-				writer.WriteAttributeString("version", "1.1");
-				writer.WriteStartElement("head");
-				writer.WriteElementString("title", _head.Title);
-				writer.WriteEndElement();
-				writer.WriteStartElement("body");
-				WriteOutlines(writer, _outlines);
-				writer.WriteEndDocument();
-			}
-			finally
-			{
-				writer.Close();
-			}
+			writer.WriteStartElement("opml");
+			writer.WriteAttributeString("version", "1.1");
+			writer.WriteStartElement("head");
+			writer.WriteElementString("title", _head.Title);
+			writer.WriteEndElement();
+			writer.WriteStartElement("body");
+			WriteOutlines(writer, _outlines);
 		}
-
-		public void Transform(XmlReader stylesheet, string xmlPath, string htmlPath)
-		{
-			Save(xmlPath);
-			XslCompiledTransform transform = new XslCompiledTransform();
-			transform.Load(stylesheet);
-			transform.Transform(xmlPath, htmlPath);
-		}
-		#endregion
 
 		#region Private implementation
 		private void OnPartChanged(object sender, PropertyChangedEventArgs e)

@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Net;
-using System.Text;
 using System.Xml;
-using System.Xml.Xsl;
 
 namespace rsscreator.Xml
 {
@@ -11,7 +9,7 @@ namespace rsscreator.Xml
 	/// An RSS 2.0 channel: the title, link and description that RSS 2.0 requires, and its items.
 	/// Setting a property raises PropertyChanged with that property's name.
 	/// </summary>
-	public class RssChannel : IPersistentManager
+	public class RssChannel : PersistentDocument
 	{
 		#region Member Variables
 		private string _title;
@@ -33,16 +31,7 @@ namespace rsscreator.Xml
 		/// </summary>
 		public RssChannel(Uri uri, WebProxy webProxy) : this()
 		{
-			WebRequest request = WebRequest.Create(uri);
-			if(webProxy != null)
-				request.Proxy = webProxy;
-
-			XmlDocument document = new XmlDocument();
-			using(WebResponse response = request.GetResponse())
-			{
-				document.Load(response.GetResponseStream());
-			}
-
+			XmlDocument document = Load(uri, webProxy);
 			XmlNode channel = document.SelectSingleNode("/rss[@version='2.0']/channel");
 			if(channel == null)
 				throw new XmlException(uri.AbsoluteUri + " 不是 RSS 2.0 频道。");
@@ -110,47 +99,26 @@ namespace rsscreator.Xml
 		}
 		#endregion
 
-		#region IPersistentManager Members
-		public void Save(string path)
+		protected override void Write(XmlWriter writer)
 		{
-			XmlTextWriter writer = new XmlTextWriter(path, Encoding.UTF8);
-			try
+			writer.WriteStartElement("rss");
+			writer.WriteAttributeString("version", "2.0");
+			writer.WriteStartElement("channel");
+			writer.WriteElementString("title", _title);
+			writer.WriteElementString("link", _link);
+			writer.WriteElementString("description", _description);
+			foreach(RssItem item in _items)
 			{
-				writer.Formatting = Formatting.Indented;
-				writer.WriteStartDocument();
-				writer.WriteStartElement("rss");
-				writer.WriteAttributeString("version", "2.0");
-				writer.WriteStartElement("channel");
-				writer.WriteElementString("title", _title);
-				writer.WriteElementString("link", _link);
-				writer.WriteElementString("description", _description);
-				foreach(RssItem item in _items)
-				{
-					writer.WriteStartElement("item");
-					WriteElement(writer, "title", item.Title);
-					WriteElement(writer, "link", item.Link);
-					WriteElement(writer, "description", item.Description);
-					WriteElement(writer, "category", item.Category);
-					if(item.PubDate != DateTime.MinValue)
-						writer.WriteElementString("pubDate", RssItem.FormatRfc822(item.PubDate));
-					writer.WriteEndElement();
-				}
-				writer.WriteEndDocument();
-			}
-			finally
-			{
-				writer.Close();
+				writer.WriteStartElement("item");
+				WriteElement(writer, "title", item.Title);
+				WriteElement(writer, "link", item.Link);
+				WriteElement(writer, "description", item.Description);
+				WriteElement(writer, "category", item.Category);
+				if(item.PubDate != DateTime.MinValue)
+					writer.WriteElementString("pubDate", RssItem.FormatRfc822(item.PubDate));
+				writer.WriteEndElement();
 			}
 		}
-
-		public void Transform(XmlReader stylesheet, string xmlPath, string htmlPath)
-		{
-			Save(xmlPath);
-			XslCompiledTransform transform = new XslCompiledTransform();
-			transform.Load(stylesheet);
-			transform.Transform(xmlPath, htmlPath);
-		}
-		#endregion
 
 		public override string ToString()
 		{

@@ -62,6 +62,11 @@ namespace rsscreator.Xml
 		}
 		#endregion
 
+		public override string ToString()
+		{
+			return _title;
+		}
+
 		#region RFC 822 dates
 		/// <summary>
 		/// Reads an RFC 822 date such as "Sat, 07 Sep 2002 09:42:31 GMT" or "07 Sep 2002 11:42 +0200"
