@@ -24,6 +24,12 @@ namespace rsseditor.Tests
 		protected Form _modalSeen;
 		protected int _modalCount;
 
+		static UiTest()
+		{
+			// An exception in an event handler fails the test instead of waiting in a dialog.
+			Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
+		}
+
 		protected UiTest()
 		{
 			_folder = Path.Combine(Path.GetTempPath(), "rsseditor-" + Guid.NewGuid().ToString("N"));
