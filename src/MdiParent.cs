@@ -148,6 +148,8 @@ namespace rsseditor.windows
 						opmlWindow.MdiParent = this;
 						opmlWindow.WindowState = FormWindowState.Maximized;
 						opmlWindow.Closing += new System.ComponentModel.CancelEventHandler(OnChildClosing);
+						opmlWindow.LostFocus += new EventHandler(OnChildActivated);
+						opmlWindow.Closed += new EventHandler(OnChildActivated);
 	
 						window = opmlWindow;
 						break;
@@ -158,6 +160,8 @@ namespace rsseditor.windows
 						rssWindow.MdiParent = this;
 						rssWindow.WindowState = FormWindowState.Maximized;
 						rssWindow.Closing += new System.ComponentModel.CancelEventHandler(OnChildClosing);
+						rssWindow.LostFocus += new EventHandler(OnChildActivated);
+						rssWindow.Closed += new EventHandler(OnChildActivated);
 	
 						window = rssWindow;
 						break;
@@ -509,9 +513,21 @@ namespace rsseditor.windows
 			QueryUIStatus();
 		}
 
+		/// <summary>
+		/// Mono raises no MdiChildActivate when a document is picked from 窗口's list or clicked, nor
+		/// when the active one closes. A document brought to the front takes the focus and hands it on
+		/// to its controls: its LostFocus, and its Closed, stand in for it.
+		/// </summary>
+		private void OnChildActivated(object sender, EventArgs e)
+		{
+			OnMdiChildActivate(e);
+		}
+
 		protected override void OnMdiChildActivate(EventArgs e)
 		{
 			bool isNewTopWindow = _activeWindow!=this.ActiveMdiChild;
+			if(!isNewTopWindow)		// Mono raises it, and the events above, more than once for
+				return;				// one activation: the view is refreshed once.
 			if(isNewTopWindow && _activeWindow!=null)
 				_activeWindow.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 

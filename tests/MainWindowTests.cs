@@ -69,6 +69,33 @@ namespace rsseditor.Tests
 		}
 
 		[Fact]
+		public void SaveCloseAndThePaneFollowTheDocumentPickedFromTheWindowListOrLeftInFront()
+		{
+			Open(WriteFile("feed.xml", Feed));
+			Open(WriteFile("second.xml", Feed.Replace("Pumpkin news", "Second news")));
+			WaitForRefresh();
+
+			// Mono fills 窗口's list of documents when it draws the menu.
+			MenuItem windowMenu = Menu("menuItem4");
+			Call(windowMenu, "PopulateWindowMenu");
+			windowMenu.MenuItems[3].PerformClick();
+			Assert.Contains("Pumpkin news", WaitForRefresh());
+
+			Menu("_mnuFileClose").PerformClick();
+			Assert.Equal("Second news", ((Form)Active).Text);
+			Assert.Contains("Second news", WaitForRefresh());
+			Active.Dirty = true;
+			Assert.True(Menu("_mnuFileSave").Enabled);
+
+			Answer(DialogResult.No, null);
+			Menu("_mnuFileClose").PerformClick();
+			Assert.Empty(_parent.MdiChildren);
+			Assert.False(Menu("_mnuFileClose").Enabled);
+			Assert.False(Menu("_mnuFileSave").Enabled);
+			Assert.Equal(string.Empty, WaitForRefresh());
+		}
+
+		[Fact]
 		public void CloseAsksToSaveADirtyDocument()
 		{
 			string feed = WriteFile("feed.xml", Feed);

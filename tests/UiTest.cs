@@ -114,7 +114,8 @@ namespace rsseditor.Tests
 		}
 
 		/// <summary>
-		/// Waits until the thread-pool refresh has handed rssfeed.xml to the preview pane.
+		/// Waits until the thread-pool refresh has handed rssfeed.xml, or about:blank with no document,
+		/// to the preview pane.
 		/// </summary>
 		protected string WaitForRefresh()
 		{
@@ -123,7 +124,7 @@ namespace rsseditor.Tests
 			{
 				Thread.Sleep(50);
 				Application.DoEvents();
-				if(!File.Exists("rssfeed.xml") || pane.Text == File.ReadAllText("rssfeed.xml"))
+				if(!File.Exists("rssfeed.xml") || pane.Text == (_parent.ActiveMdiChild == null ? string.Empty : File.ReadAllText("rssfeed.xml")))
 					break;
 			}
 			return pane.Text;
