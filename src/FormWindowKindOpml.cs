@@ -454,7 +454,7 @@ namespace rsseditor.windows
 
 			public virtual void RemoveDummyNode()
 			{
-				if (Nodes.Count == 1 & Nodes[0].Text == "@@Dummy@@")
+				if (Nodes.Count == 1 && Nodes[0].Text == "@@Dummy@@")
 					Nodes[0].Remove();
 			}
 

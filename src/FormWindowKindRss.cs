@@ -163,8 +163,8 @@ namespace rsseditor.windows
         {
             this.Cursor = Cursors.WaitCursor;
             // Any failure while loading or parsing is reported in a message box and swallowed,
-            // leaving the previous channel in place. The cursor reset after the catch always runs
-            // because nothing is rethrown.
+            // leaving the previous channel, its filename and its dirty flag in place. The cursor
+            // reset after the catch always runs because nothing is rethrown.
             try
             {
                 Uri uri = new Uri(location);
@@ -177,6 +177,7 @@ namespace rsseditor.windows
                 // A URI with an empty host is treated as a local file, so its path is kept as the
                 // save target; a web feed clears it, so saving has to ask for a new location.
                 _filename = uri.Host.Length == 0 ? location : string.Empty;
+                _isChannelDirty = false;
                this.Text = _rssChannel.ToString();
             }
             catch(Exception ex)
@@ -216,6 +217,7 @@ namespace rsseditor.windows
             _rssChannel.PropertyChanged += new PropertyChangedEventHandler(_rssChannel_PropertyChanged);
             _propertyGrid.SelectedObject = _rssChannel;
             _filename = string.Empty;
+            _refreshViews = true;
         }
         private void OpenChannelLocal(string filename)
         {
@@ -231,18 +233,13 @@ namespace rsseditor.windows
                     open.RestoreDirectory = true;
                     if ( open.ShowDialog() != DialogResult.OK)
                         return;
-                    _filename = open.FileName;
-                }
-                else
-                {
-                    _filename = filename;
+                    filename = open.FileName;
                 }
                 try
                 {
-                    // The dirty flag is cleared before loading, so a failed load still leaves the
-                    // window marked clean.
-                    _isChannelDirty = false;
-                    LoadChannel(_filename);
+                    // LoadChannel takes the filename and clears the dirty flag only once the
+                    // channel has loaded.
+                    LoadChannel(filename);
                 }
                 catch (Exception ex)
                 {
@@ -533,7 +530,7 @@ namespace rsseditor.windows
                 // channel.
                 if (_rssChannel != null && _rssChannel.Title != null && _rssChannel.Title.Length > 0)
                     return _rssChannel.Title;
-                return "Rss Document";
+                return base.Text;
             }
             set { base.Text = value; }
         }

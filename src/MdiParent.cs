@@ -73,28 +73,34 @@ namespace rsseditor.windows
 		private IChildWindow		_activeWindow = null;
 		private	WebProxy			_webProxy = null;
 
-		private void OpenDocument(string location)
+		private bool OpenDocument(string location)
 		{
 			this.Cursor = Cursors.WaitCursor;
+			IChildWindow window = null;
+			bool opened = false;
 			
 			try
 			{
 				Uri uri = new Uri(location);
 
-				IChildWindow window = CreateChildWindow(uri.AbsoluteUri);
+				window = CreateChildWindow(uri.AbsoluteUri);
 				window.Open(uri);
 
 				window.Filename = uri.Host.Length==0 ? location : string.Empty;
 				
 				window.Refresh();
 				window.Show();
+				opened = true;
 			}
 			catch(Exception e)
 			{
+				if(window!=null)
+					window.Close();
 				MessageBox.Show(e.Message);
 			}
 
 			this.Cursor = Cursors.Default;
+			return opened;
 		}
 
 		private void QueryUIStatus()
@@ -123,10 +129,10 @@ namespace rsseditor.windows
 		{
 			IChildWindow window = null;
 
-			if(Path.GetExtension(path)==".opml")
+			if(Path.GetExtension(path).ToLower()==".opml")
 				window = CreateChildWindow(WindowKind.Opml);
 			else
-			if(Path.GetExtension(path)==".xml")
+			if(Path.GetExtension(path).ToLower()==".xml")
 				window = CreateChildWindow(WindowKind.Rss);
 
 			return window;
@@ -196,8 +202,8 @@ namespace rsseditor.windows
 
 					try
 					{
-						OpenDocument(filename);
-						UpdateRecentFileList(filename);
+						if(OpenDocument(filename))
+							UpdateRecentFileList(filename);
 					}
 					catch(Exception e)
 					{
@@ -210,36 +216,37 @@ namespace rsseditor.windows
 				}
 		}
 
-		private void SaveChannelLocal()
+		private void SaveChannelLocal(IChildWindow window)
 		{
-			if(_activeWindow.Filename == string.Empty)
+			if(window.Filename == string.Empty)
 			{
 				// 如果是新频道，显示“文件保存”对话框
 				SaveFileDialog saveFileDialog = new SaveFileDialog();
 				saveFileDialog.Filter = this._fileDialogFilter;
 				saveFileDialog.RestoreDirectory = true;
 			
-				if(_activeWindow.GetType() == typeof(FormWindowKindOpml))
+				if(window.GetType() == typeof(FormWindowKindOpml))
 					saveFileDialog.FilterIndex = 1;
 				else 
-				if(_activeWindow.GetType() == typeof(FormWindowKindRss))
+				if(window.GetType() == typeof(FormWindowKindRss))
 					saveFileDialog.FilterIndex = 2;
 
 				if(saveFileDialog.ShowDialog()!=DialogResult.OK)
 					return;	
 				
-				_activeWindow.Filename = saveFileDialog.FileName;
+				window.Filename = saveFileDialog.FileName;
 			}
 
 			// 保存频道
-			_activeWindow.Object.Save(_activeWindow.Filename);
+			window.Object.Save(window.Filename);
 
-			UpdateRecentFileList(_activeWindow.Filename);
-			_activeWindow.Dirty = false;
+			UpdateRecentFileList(window.Filename);
+			window.Dirty = false;
 		}
 
 		private void OpenChannelNet()
 		{
+			IChildWindow window = null;
 			try
 			{
 				// 显示URL打开对话框
@@ -249,7 +256,7 @@ namespace rsseditor.windows
 
 				this.Cursor = Cursors.WaitCursor;
 
-				IChildWindow window = CreateChildWindow(fOpenUrl.WindowKind);
+				window = CreateChildWindow(fOpenUrl.WindowKind);
 
 				// URL to open
 				window.Open(fOpenUrl.Uri);
@@ -260,7 +267,9 @@ namespace rsseditor.windows
 			}
 			catch(Exception e)
 			{
-				Debug.Write(e.Message);
+				if(window!=null)
+					window.Close();
+				MessageBox.Show(e.Message);
 			}
 			finally
 			{
@@ -382,7 +391,7 @@ namespace rsseditor.windows
 		private void RefreshView()
 		{
 			_actRefresh.Enabled = false;
-			ThreadPool.QueueUserWorkItem(new WaitCallback(this.RefreshViewImp));
+			RefreshViewImp(null);
 			_actRefresh.Enabled = true;
 		}
 
@@ -479,7 +488,7 @@ namespace rsseditor.windows
 				OpenChannelLocal(null);
 			else
 			if(sender.Equals(_actSaveLocal))
-				SaveChannelLocal();
+				SaveChannelLocal(_activeWindow);
 			else
 			if(sender.Equals(_actOpenRemote))
 				OpenChannelNet();
@@ -598,7 +607,8 @@ namespace rsseditor.windows
 			switch(result)
 			{
 				case DialogResult.Yes:
-					SaveChannelLocal();
+					SaveChannelLocal(window);
+					e.Cancel = window.Dirty;
 					break;
 
 				case DialogResult.Cancel:
@@ -1001,7 +1011,7 @@ namespace rsseditor.windows
 			this._actOpenLocal.Enabled = true;
 			this._actOpenLocal.Hint = "从本地打开";
 			this._actOpenLocal.ImageIndex = 2;
-			this._actOpenLocal.Shortcut = System.Windows.Forms.Shortcut.None;
+			this._actOpenLocal.Shortcut = System.Windows.Forms.Shortcut.CtrlO;
 			this._actOpenLocal.Tag = null;
 			this._actOpenLocal.Text = "打开";
 			this._actOpenLocal.Visible = true;
@@ -1082,7 +1092,7 @@ namespace rsseditor.windows
 
 			public virtual void RemoveDummyNode()
 			{
-				if(this.Nodes.Count==1 & this.Nodes[0].Text=="@@Dummy@@")
+				if(this.Nodes.Count==1 && this.Nodes[0].Text=="@@Dummy@@")
 					this.Nodes[0].Remove();
 			}
 

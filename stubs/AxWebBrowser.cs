@@ -10,8 +10,6 @@ namespace AxSHDocVw
 {
 	public class AxWebBrowser : Control, ISupportInitialize
 	{
-		private delegate void ShowTextDelegate(string text);
-
 		private TextBox _textBox;
 		private AxHost.State _ocxState;
 
@@ -40,21 +38,9 @@ namespace AxSHDocVw
 		{
 		}
 
-		/// <summary>
-		/// May be called from any thread: the text is handed to the control's own thread.
-		/// </summary>
 		public void Navigate(string url, ref object flags, ref object targetFrameName, ref object postData, ref object headers)
 		{
-			string text = url == "about:blank" ? string.Empty : File.ReadAllText(url);
-			if(InvokeRequired)
-				BeginInvoke(new ShowTextDelegate(ShowText), new object[] { text });
-			else
-				ShowText(text);
-		}
-
-		private void ShowText(string text)
-		{
-			_textBox.Text = text;
+			_textBox.Text = url == "about:blank" ? string.Empty : File.ReadAllText(url);
 		}
 	}
 

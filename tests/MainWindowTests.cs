@@ -39,7 +39,9 @@ namespace rsseditor.Tests
 			Menu("_mnuHelpAbout").PerformClick();
 			Assert.IsType<about>(_modalSeen);
 
+			// Mono's toolbar clicks a grey button from the keyboard: 保存 with no document does nothing.
 			ToolBar toolBar = (ToolBar)Get(_parent, "toolBar1");
+			Call(toolBar, "OnButtonClick", new ToolBarButtonClickEventArgs(toolBar.Buttons[2]));
 			Call(toolBar, "OnButtonClick", new ToolBarButtonClickEventArgs(toolBar.Buttons[0]));
 			Assert.IsType<FormWindowKindRss>(Active);
 
@@ -73,17 +75,16 @@ namespace rsseditor.Tests
 		{
 			Open(WriteFile("feed.xml", Feed));
 			Open(WriteFile("second.xml", Feed.Replace("Pumpkin news", "Second news")));
-			WaitForRefresh();
 
 			// Mono fills 窗口's list of documents when it draws the menu.
 			MenuItem windowMenu = Menu("menuItem4");
 			Call(windowMenu, "PopulateWindowMenu");
 			windowMenu.MenuItems[3].PerformClick();
-			Assert.Contains("Pumpkin news", WaitForRefresh());
+			Assert.Contains("Pumpkin news", PaneText());
 
 			Menu("_mnuFileClose").PerformClick();
 			Assert.Equal("Second news", ((Form)Active).Text);
-			Assert.Contains("Second news", WaitForRefresh());
+			Assert.Contains("Second news", PaneText());
 			Active.Dirty = true;
 			Assert.True(Menu("_mnuFileSave").Enabled);
 
@@ -92,7 +93,7 @@ namespace rsseditor.Tests
 			Assert.Empty(_parent.MdiChildren);
 			Assert.False(Menu("_mnuFileClose").Enabled);
 			Assert.False(Menu("_mnuFileSave").Enabled);
-			Assert.Equal(string.Empty, WaitForRefresh());
+			Assert.Equal(string.Empty, PaneText());
 		}
 
 		[Fact]
@@ -131,10 +132,33 @@ namespace rsseditor.Tests
 			Assert.NotNull(_modalSeen);
 			Assert.True(_parent.Visible);
 
+			// Yes, and then no OK in the save dialog, keeps it open too.
+			Answer(DialogResult.Yes, null);
+			Menu("menuItem11").PerformClick();
+			Assert.True(_parent.Visible);
+
 			Answer(DialogResult.No, null);
 			Menu("menuItem11").PerformClick();
 			Assert.False(_parent.Visible);
 			Assert.True(File.Exists("MdiParent_settings.bin"));
+		}
+
+		[Fact]
+		public void ExitSavesEachDirtyDocumentInItsOwnFile()
+		{
+			string first = WriteFile("feed.xml", Feed);
+			string second = WriteFile("second.xml", Feed);
+			Open(first);
+			IChildWindow firstWindow = Active;
+			Open(second);
+			((rsscreator.Xml.RssChannel)firstWindow.Object).Title = "First edited";
+			((rsscreator.Xml.RssChannel)Active.Object).Title = "Second edited";
+
+			Answer(DialogResult.Yes, null);
+			Menu("menuItem11").PerformClick();
+			Assert.False(_parent.Visible);
+			Assert.Contains("First edited", File.ReadAllText(first));
+			Assert.Contains("Second edited", File.ReadAllText(second));
 		}
 
 		[Fact]
@@ -176,14 +200,16 @@ namespace rsseditor.Tests
 		[Fact]
 		public void RefreshWritesThePreviewAndTheSplitterCollapsesThePane()
 		{
-			Assert.Equal(string.Empty, WaitForRefresh());
+			Assert.Equal(string.Empty, PaneText());
 			Open(WriteFile("feed.xml", Feed));
+			((rsscreator.Xml.RssChannel)Active.Object).Title = "Pumpkin update";
 			Menu("_mnuViewRefresh").PerformClick();
-			string pane = WaitForRefresh();
+			string pane = PaneText();
 
+			// The pane is up to date when the click returns.
 			Assert.Equal(File.ReadAllText("rssfeed.xml"), pane);
 			string html = File.ReadAllText("rssfeed.html");
-			Assert.Contains("Pumpkin news", html);
+			Assert.Contains("Pumpkin update", html);
 			Assert.Contains("Harvest", html);
 
 			Control splitter = (Control)Get(_parent, "splitter1");

@@ -89,7 +89,6 @@ namespace rsseditor.Tests
 		{
 			Open(WriteFile("feeds.opml", Outline));
 			Menu("_mnuViewRefresh").PerformClick();
-			WaitForRefresh();
 
 			string html = File.ReadAllText("rssfeed.html");
 			Assert.Contains("My feeds", html);

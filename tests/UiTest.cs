@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using rsseditor.windows;
@@ -44,8 +43,6 @@ namespace rsseditor.Tests
 				_timer.Dispose();
 			if(_parent.IsDisposed)
 				return;
-			if(_parent.MdiChildren.Length > 0)
-				WaitForRefresh();
 			foreach(Form child in _parent.MdiChildren)
 				((IChildWindow)child).Dirty = false;
 			_parent.Dispose();
@@ -114,20 +111,11 @@ namespace rsseditor.Tests
 		}
 
 		/// <summary>
-		/// Waits until the thread-pool refresh has handed rssfeed.xml, or about:blank with no document,
-		/// to the preview pane.
+		/// What the preview pane shows: rssfeed.xml, or nothing with no document.
 		/// </summary>
-		protected string WaitForRefresh()
+		protected string PaneText()
 		{
-			TextBox pane = (TextBox)((Control)Get(_parent, "_axWebBrowserXml")).Controls[0];
-			for(int i = 0; i < 100; i++)
-			{
-				Thread.Sleep(50);
-				Application.DoEvents();
-				if(!File.Exists("rssfeed.xml") || pane.Text == (_parent.ActiveMdiChild == null ? string.Empty : File.ReadAllText("rssfeed.xml")))
-					break;
-			}
-			return pane.Text;
+			return ((Control)Get(_parent, "_axWebBrowserXml")).Controls[0].Text;
 		}
 		#endregion
 

@@ -122,8 +122,9 @@ namespace rsseditor.Actions
 
 		private void OnButtonClick(object sender, ToolBarButtonClickEventArgs e)
 		{
+			// Mono's ToolBar clicks the button under its keyboard cursor even when it is disabled.
 			Action action = _buttonActions[e.Button] as Action;
-			if(action != null)
+			if(action != null && action.Enabled)
 				action.PerformExecute(e.Button, e);
 		}
 	}
