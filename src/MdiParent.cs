@@ -29,14 +29,14 @@ namespace rsseditor.windows
 		private System.Windows.Forms.ToolBarButton _tbAbout;
 		private System.Windows.Forms.ToolBarButton _tbRefresh;
 		private System.Windows.Forms.MenuItem menuItem8;
-		private System.Windows.Forms.MenuItem menuItem11;
+		private System.Windows.Forms.MenuItem _mnuFileExit;
 		private System.Windows.Forms.MenuItem _mnuFile;
 		private System.Windows.Forms.MenuItem _mnuHelp;
 		private System.Windows.Forms.MenuItem _mnuHelpAbout;
 		private System.Windows.Forms.MenuItem _mnuFileNew;
 		private System.Windows.Forms.MenuItem _mnuFileOpen;
 		private System.Windows.Forms.MenuItem _mnuFileSave;
-		private System.Windows.Forms.MenuItem _mnuFileExit;
+		private System.Windows.Forms.MenuItem menuItem11;
 		private System.Windows.Forms.MenuItem _mnuView;
 		private System.Windows.Forms.MenuItem _mnuFileOpenRemote;
 		private System.Windows.Forms.MenuItem _mnuFileClose;
@@ -47,7 +47,7 @@ namespace rsseditor.windows
 		private System.Windows.Forms.MenuItem menuItem3;
 		private System.Windows.Forms.MenuItem _mnuFileRecents;
 		private FormSettings	_settings;
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem _mnuWindow;
 		private System.Windows.Forms.MenuItem _mnuWindowCascade;
 		private System.Windows.Forms.MenuItem _mnuWindowHorzAlign;
 		private System.Windows.Forms.MenuItem _mnuWindowVertAlign;
@@ -671,7 +671,7 @@ namespace rsseditor.windows
 			this._mnuFileNew = new System.Windows.Forms.MenuItem();
 			this._mnuFileOpen = new System.Windows.Forms.MenuItem();
 			this._mnuFileSave = new System.Windows.Forms.MenuItem();
-			this.menuItem11 = new System.Windows.Forms.MenuItem();
+			this._mnuFileExit = new System.Windows.Forms.MenuItem();
 			this._mnuFileOpenRemote = new System.Windows.Forms.MenuItem();
 			this._mnuFileClose = new System.Windows.Forms.MenuItem();
 			this._mnuHelpAbout = new System.Windows.Forms.MenuItem();
@@ -684,10 +684,10 @@ namespace rsseditor.windows
 			this.menuItem8 = new System.Windows.Forms.MenuItem();
 			this.menuItem3 = new System.Windows.Forms.MenuItem();
 			this._mnuFileRecents = new System.Windows.Forms.MenuItem();
-			this._mnuFileExit = new System.Windows.Forms.MenuItem();
+			this.menuItem11 = new System.Windows.Forms.MenuItem();
 			this._mnuView = new System.Windows.Forms.MenuItem();
 			this.menuItem1 = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this._mnuWindow = new System.Windows.Forms.MenuItem();
 			this._mnuWindowCascade = new System.Windows.Forms.MenuItem();
 			this._mnuWindowHorzAlign = new System.Windows.Forms.MenuItem();
 			this._mnuWindowVertAlign = new System.Windows.Forms.MenuItem();
@@ -758,11 +758,11 @@ namespace rsseditor.windows
 			this._mnuFileSave.Index = 4;
 			this._mnuFileSave.Text = "保存";
 			// 
-			// menuItem11
+			// _mnuFileExit
 			// 
-			this._actionList.SetAction(this.menuItem11, this._actExit);
-			this.menuItem11.Index = 8;
-			this.menuItem11.Text = "退出";
+			this._actionList.SetAction(this._mnuFileExit, this._actExit);
+			this._mnuFileExit.Index = 8;
+			this._mnuFileExit.Text = "退出";
 			// 
 			// _mnuFileOpenRemote
 			// 
@@ -818,7 +818,7 @@ namespace rsseditor.windows
 			this._mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this._mnuFile,
 																					  this._mnuView,
-																					  this.menuItem4,
+																					  this._mnuWindow,
 																					  this._mnuHelp});
 			// 
 			// _mnuFile
@@ -832,8 +832,8 @@ namespace rsseditor.windows
 																					 this._mnuFileSave,
 																					 this.menuItem3,
 																					 this._mnuFileRecents,
-																					 this._mnuFileExit,
-																					 this.menuItem11});
+																					 this.menuItem11,
+																					 this._mnuFileExit});
 			this._mnuFile.Text = "文件";
 			this._mnuFile.Popup += new System.EventHandler(this._mnuFile_Popup);
 			// 
@@ -860,10 +860,10 @@ namespace rsseditor.windows
 			this._mnuFileRecents.Index = 6;
 			this._mnuFileRecents.Text = "最近打开";
 			// 
-			// _mnuFileExit
+			// menuItem11
 			// 
-			this._mnuFileExit.Index = 7;
-			this._mnuFileExit.Text = "-";
+			this.menuItem11.Index = 7;
+			this.menuItem11.Text = "-";
 			// 
 			// _mnuView
 			// 
@@ -880,15 +880,15 @@ namespace rsseditor.windows
 			this.menuItem1.MergeOrder = 9;
 			this.menuItem1.Text = "-";
 			// 
-			// menuItem4
+			// _mnuWindow
 			// 
-			this.menuItem4.Index = 2;
-			this.menuItem4.MdiList = true;
-			this.menuItem4.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this._mnuWindow.Index = 2;
+			this._mnuWindow.MdiList = true;
+			this._mnuWindow.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this._mnuWindowCascade,
 																					  this._mnuWindowHorzAlign,
 																					  this._mnuWindowVertAlign});
-			this.menuItem4.Text = "窗口";
+			this._mnuWindow.Text = "窗口";
 			// 
 			// _mnuWindowCascade
 			// 

@@ -77,7 +77,7 @@ namespace rsseditor.Tests
 			Open(WriteFile("second.xml", Feed.Replace("Pumpkin news", "Second news")));
 
 			// Mono fills 窗口's list of documents when it draws the menu.
-			MenuItem windowMenu = Menu("menuItem4");
+			MenuItem windowMenu = Menu("_mnuWindow");
 			Call(windowMenu, "PopulateWindowMenu");
 			windowMenu.MenuItems[3].PerformClick();
 			Assert.Contains("Pumpkin news", PaneText());
@@ -128,17 +128,17 @@ namespace rsseditor.Tests
 			Active.Dirty = true;
 
 			Answer(DialogResult.Cancel, null);
-			Menu("menuItem11").PerformClick();
+			Menu("_mnuFileExit").PerformClick();
 			Assert.NotNull(_modalSeen);
 			Assert.True(_parent.Visible);
 
 			// Yes, and then no OK in the save dialog, keeps it open too.
 			Answer(DialogResult.Yes, null);
-			Menu("menuItem11").PerformClick();
+			Menu("_mnuFileExit").PerformClick();
 			Assert.True(_parent.Visible);
 
 			Answer(DialogResult.No, null);
-			Menu("menuItem11").PerformClick();
+			Menu("_mnuFileExit").PerformClick();
 			Assert.False(_parent.Visible);
 			Assert.True(File.Exists("MdiParent_settings.bin"));
 		}
@@ -155,7 +155,7 @@ namespace rsseditor.Tests
 			((rsscreator.Xml.RssChannel)Active.Object).Title = "Second edited";
 
 			Answer(DialogResult.Yes, null);
-			Menu("menuItem11").PerformClick();
+			Menu("_mnuFileExit").PerformClick();
 			Assert.False(_parent.Visible);
 			Assert.Contains("First edited", File.ReadAllText(first));
 			Assert.Contains("Second edited", File.ReadAllText(second));
