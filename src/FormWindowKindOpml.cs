@@ -31,7 +31,7 @@ namespace rsseditor.windows
 		private System.Windows.Forms.TabControl _tabControl;
 		private ContextMenu _cmTreeView;
 		private MenuItem menuItem3;
-		private MenuItem menuItem2;
+		private MenuItem _mnuFile;
 
 		public FormWindowKindOpml()
 		{
@@ -142,7 +142,7 @@ namespace rsseditor.windows
 			Dirty = true;
 		}
 
-		private void _lvFeed_DoubleClick(object sender, EventArgs e)
+		private void _tvOutline_DoubleClick(object sender, EventArgs e)
 		{
 			if (null == _tvOutline.SelectedNode)
 				return ;
@@ -215,7 +215,7 @@ namespace rsseditor.windows
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(FormWindowKindOpml));
 			this._imageList = new System.Windows.Forms.ImageList(this.components);
 			this._mainMenu = new System.Windows.Forms.MainMenu();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this._mnuFile = new System.Windows.Forms.MenuItem();
 			this._mnuView = new System.Windows.Forms.MenuItem();
 			this._tbTechnical = new System.Windows.Forms.TabPage();
 			this._tvOutline = new rsscreator.form.TreeViewOpmlDocument(this.components);
@@ -237,14 +237,14 @@ namespace rsseditor.windows
 			// _mainMenu
 			// 
 			this._mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem2,
+																					  this._mnuFile,
 																					  this._mnuView});
 			// 
-			// menuItem2
+			// _mnuFile
 			// 
-			this.menuItem2.Index = 0;
-			this.menuItem2.MergeType = System.Windows.Forms.MenuMerge.Remove;
-			this.menuItem2.Text = "文件";
+			this._mnuFile.Index = 0;
+			this._mnuFile.MergeType = System.Windows.Forms.MenuMerge.Remove;
+			this._mnuFile.Text = "文件";
 			// 
 			// _mnuView
 			// 
@@ -279,7 +279,7 @@ namespace rsseditor.windows
 			this._tvOutline.TabIndex = 6;
 			this._tvOutline.ViewStyle = rsscreator.form.TreeViewOpmlDocument.ViewStyles.List;
 			this._tvOutline.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(_tvOutline_AfterSelect);
-			this._tvOutline.DoubleClick += new System.EventHandler(_lvFeed_DoubleClick);
+			this._tvOutline.DoubleClick += new System.EventHandler(_tvOutline_DoubleClick);
 			// 
 			// _cmTreeView
 			// 
