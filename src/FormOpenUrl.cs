@@ -7,7 +7,7 @@ namespace rsseditor.windows
 	public class FormOpenUrl : System.Windows.Forms.Form
 	{
 		System.ComponentModel.Container components = null;
-		private TextBox _textDesc;
+		private TextBox _textUrl;
 		private Label label1;
 		private Button _pbCancel;
 		private Button _pbOK;
@@ -29,7 +29,7 @@ namespace rsseditor.windows
 			{
 				// Throws UriFormatException unless the text is an absolute URI. The OK button only
 				// checks that the text is not empty.
-				return new Uri(_textDesc.Text);
+				return new Uri(_textUrl.Text);
 			}
 		}
 
@@ -43,12 +43,12 @@ namespace rsseditor.windows
 
 		private void _textDesc_TextChanged(object sender, System.EventArgs e)
 		{
-			_pbOK.Enabled = _textDesc.Text.Length > 0;
+			_pbOK.Enabled = _textUrl.Text.Length > 0;
 		}
 
 		private void OnUrlDragDrop(object sender, UrlDragDropManager.UrlDragDropEventArgs e)
 		{
-			_textDesc.Text = e.Uri.AbsoluteUri;
+			_textUrl.Text = e.Uri.AbsoluteUri;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -66,7 +66,7 @@ namespace rsseditor.windows
 
 		void InitializeComponent()
 		{
-			this._textDesc = new System.Windows.Forms.TextBox();
+			this._textUrl = new System.Windows.Forms.TextBox();
 			this.label1 = new System.Windows.Forms.Label();
 			this._pbCancel = new System.Windows.Forms.Button();
 			this._pbOK = new System.Windows.Forms.Button();
@@ -74,16 +74,16 @@ namespace rsseditor.windows
 			this.label2 = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
-			// _textDesc
+			// _textUrl
 			// 
-			this._textDesc.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+			this._textUrl.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this._textDesc.Location = new System.Drawing.Point(96, 9);
-			this._textDesc.Name = "_textDesc";
-			this._textDesc.Size = new System.Drawing.Size(392, 21);
-			this._textDesc.TabIndex = 0;
-			this._textDesc.Text = "";
-			this._textDesc.TextChanged += new System.EventHandler(_textDesc_TextChanged);
+			this._textUrl.Location = new System.Drawing.Point(96, 9);
+			this._textUrl.Name = "_textUrl";
+			this._textUrl.Size = new System.Drawing.Size(392, 21);
+			this._textUrl.TabIndex = 0;
+			this._textUrl.Text = "";
+			this._textUrl.TextChanged += new System.EventHandler(_textDesc_TextChanged);
 			// 
 			// label1
 			// 
@@ -142,7 +142,7 @@ namespace rsseditor.windows
 			this.ClientSize = new System.Drawing.Size(520, 103);
 			this.Controls.Add(this._cmbFileTypes);
 			this.Controls.Add(this.label2);
-			this.Controls.Add(this._textDesc);
+			this.Controls.Add(this._textUrl);
 			this.Controls.Add(this.label1);
 			this.Controls.Add(this._pbCancel);
 			this.Controls.Add(this._pbOK);

@@ -63,7 +63,7 @@ namespace rsseditor.Tests
 			FormOpenUrl dialog = (FormOpenUrl)_modalSeen;
 			Assert.Equal("http://127.0.0.1:" + port + "/feed.xml", dialog.Uri.AbsoluteUri);
 			Assert.True(((Button)Get(dialog, "_pbOK")).Enabled);
-			((TextBox)Get(dialog, "_textDesc")).Text = string.Empty;
+			((TextBox)Get(dialog, "_textUrl")).Text = string.Empty;
 			Assert.False(((Button)Get(dialog, "_pbOK")).Enabled);
 
 			Assert.IsType<FormWindowKindRss>(Active);
