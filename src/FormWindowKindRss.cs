@@ -156,7 +156,6 @@ namespace rsseditor.windows
             if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps)
                 return;
             Process.Start(uri.AbsoluteUri);
-            return;
         }
 
         private void LoadChannel(string location)
@@ -178,7 +177,7 @@ namespace rsseditor.windows
                 // save target; a web feed clears it, so saving has to ask for a new location.
                 _filename = uri.Host.Length == 0 ? location : string.Empty;
                 _isChannelDirty = false;
-               this.Text = _rssChannel.ToString();
+                this.Text = _rssChannel.ToString();
             }
             catch(Exception ex)
             {
@@ -309,7 +308,7 @@ namespace rsseditor.windows
             // Index 0 is the design tab, so the preview list is rebuilt only when a later tab is
             // shown and a property change has flagged it. The flag is cleared after rebuilding so
             // repeated switches do not repopulate.
-            if (_tabControl.SelectedIndex > 0 && _refreshViews == true)
+            if (_tabControl.SelectedIndex > 0 && _refreshViews)
             {
                 RefreshView();
                 _refreshViews = false;

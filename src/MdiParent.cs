@@ -105,9 +105,9 @@ namespace rsseditor.windows
 
 		private void QueryUIStatus()
 		{
-			_actRefresh.Enabled = _activeWindow!=null ? true : false;
-			_actClose.Enabled = _activeWindow!=null ? true : false;
-			_actSaveLocal.Enabled = _activeWindow!=null ? _activeWindow.Dirty : false;
+			_actRefresh.Enabled = _activeWindow!=null;
+			_actClose.Enabled = _activeWindow!=null;
+			_actSaveLocal.Enabled = _activeWindow!=null && _activeWindow.Dirty;
 		}
 
 		private void OpenHyperlink(string url)
@@ -149,8 +149,7 @@ namespace rsseditor.windows
 				switch(windowKind)
 				{
 					case WindowKind.Opml:
-						FormWindowKindOpml	opmlWindow;
-						opmlWindow = new FormWindowKindOpml();
+						FormWindowKindOpml	opmlWindow = new FormWindowKindOpml();
 						opmlWindow.MdiParent = this;
 						opmlWindow.WindowState = FormWindowState.Maximized;
 						opmlWindow.Closing += new System.ComponentModel.CancelEventHandler(OnChildClosing);
@@ -161,8 +160,7 @@ namespace rsseditor.windows
 						break;
 
 					case WindowKind.Rss:
-						FormWindowKindRss	rssWindow;
-						rssWindow = new FormWindowKindRss();
+						FormWindowKindRss	rssWindow = new FormWindowKindRss();
 						rssWindow.MdiParent = this;
 						rssWindow.WindowState = FormWindowState.Maximized;
 						rssWindow.Closing += new System.ComponentModel.CancelEventHandler(OnChildClosing);
@@ -172,10 +170,6 @@ namespace rsseditor.windows
 						window = rssWindow;
 						break;
 				}
-			}
-			catch
-			{
-				throw;
 			}
 			finally
 			{
@@ -358,13 +352,7 @@ namespace rsseditor.windows
 			int entries = 0;
 			foreach(string filename in _settings.RecentFileList)
 			{
-				MenuItem menuItem = new MenuItem(
-							entries++ + 
-
-							" " + 
-
-							filename, 
-							new EventHandler(OnRecentMenuItemClick));
+				MenuItem menuItem = new MenuItem(entries++ + " " + filename, new EventHandler(OnRecentMenuItemClick));
 				_mnuFileRecents.MenuItems.Add(menuItem);
 
 				if(entries==9)		// Coz' numerous accelerator keys
@@ -578,8 +566,7 @@ namespace rsseditor.windows
 
 		private void _axWebBrowserHtml_BeforeNavigate2(object sender, AxSHDocVw.DWebBrowserEvents2_BeforeNavigate2Event e)
 		{
-			string  url;
-			url = e.uRL.ToString();
+			string  url = e.uRL.ToString();
 			if(url=="about:blank")
 				return;
 
