@@ -41,7 +41,7 @@ namespace rsseditor.windows
 			}
 		}
 
-		private void _textDesc_TextChanged(object sender, System.EventArgs e)
+		private void _textUrl_TextChanged(object sender, System.EventArgs e)
 		{
 			_pbOK.Enabled = _textUrl.Text.Length > 0;
 		}
@@ -83,7 +83,7 @@ namespace rsseditor.windows
 			this._textUrl.Size = new System.Drawing.Size(392, 21);
 			this._textUrl.TabIndex = 0;
 			this._textUrl.Text = "";
-			this._textUrl.TextChanged += new System.EventHandler(_textDesc_TextChanged);
+			this._textUrl.TextChanged += new System.EventHandler(_textUrl_TextChanged);
 			// 
 			// label1
 			// 
